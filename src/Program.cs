@@ -11,7 +11,9 @@ namespace Launcher
         [STAThread]
         static void Main()
         {
+#if NETCOREAPP
             Application.SetHighDpiMode(HighDpiMode.DpiUnaware);
+#endif
             // To customize application configuration such as set high DPI settings or default font,
             // see https://aka.ms/applicationconfiguration.
             ApplicationConfiguration.Initialize();
