@@ -75,7 +75,7 @@ namespace Launcher
             appPath = Path.Combine(userAppFolder, "DrawPointCloud.Windows.exe");
             worker.ReportProgress(100);
 
-            Application.Exit();
+            Invoke(new Action(Close));
         }
 
         private void RemoveOldFiles()
