@@ -65,7 +65,7 @@ namespace Launcher.Tests
             start.EnvironmentVariables["HOME"] = home;
             using (var launcher = Process.Start(start))
                 Assert.True(launcher.WaitForExit(60000), "the launcher did not exit");
-            WaitFor(() => File.Exists(ViewerRecord));
+            WaitFor(() => File.Exists(ViewerRecord) && new FileInfo(ViewerRecord).Length > 0);
         }
 
         private static void WaitFor(Func<bool> condition)
