@@ -47,7 +47,20 @@ namespace Launcher
             worker.ReportProgress(30);
 
             Trace.WriteLine("Checking if new version exists");
-            var release = ReadReleaseInfoFromStream(httpClient.GetStreamAsync(updateUrl).Result);
+            PointNetRelease release = null;
+            try
+            {
+                release = ReadReleaseInfoFromStream(httpClient.GetStreamAsync(updateUrl).Result);
+            }
+            catch (AggregateException ex)
+            {
+                Trace.TraceError("Error fetching release info file from updater: " + ex);
+            }
+            if (release == null)
+            {
+                Invoke(new Action(Close));
+                return;
+            }
             var userAppFolder = Path.Combine(userPath, release.Version.ToString());
             if (Directory.Exists(userAppFolder))
             {   

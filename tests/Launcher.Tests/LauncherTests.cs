@@ -11,24 +11,27 @@ namespace Launcher.Tests
     public class LauncherTests : IDisposable
     {
         private readonly string home = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        private readonly Process server;
+        private Process server;
 
         private string ViewerFolder => Path.Combine(home, ".everginepc", "viewer");
         private string VersionFolder => Path.Combine(ViewerFolder, "1.2.0");
         private string ViewerRecord => Path.Combine(VersionFolder, "viewer-ran.txt");
 
-        public LauncherTests()
+        public LauncherTests() => StartServer("1.2.0-beta");
+
+        private void StartServer(string version)
         {
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(root, "stubs")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-            server = Process.Start(new ProcessStartInfo("bash", $"\"{Path.Combine(root, "stubs", "update-server.sh")}\" 1.2.0-beta") { UseShellExecute = false });
+            server = Process.Start(new ProcessStartInfo("bash", $"\"{Path.Combine(root, "stubs", "update-server.sh")}\" {version}") { UseShellExecute = false });
             WaitFor(() => new WebClient().DownloadString("http://localhost:8765/release.ini") != null);
         }
 
         public void Dispose()
         {
-            server.Kill();
+            if (!server.HasExited)
+                server.Kill();
             Directory.Delete(home, true);
         }
 
@@ -59,13 +62,35 @@ namespace Launcher.Tests
             Assert.True(File.Exists(marker));
         }
 
+        [Theory]
+        [InlineData(null)]
+        [InlineData("unversioned")]
+        public void UnreadableReleaseInfoClosesSplashWithoutInstalling(string version)
+        {
+            server.Kill();
+            server.WaitForExit();
+            if (version != null)
+                StartServer(version);
+
+            Assert.Equal(0, ExitCodeOfLauncher());
+            Assert.Empty(Directory.GetFileSystemEntries(ViewerFolder));
+        }
+
         private void RunLauncher()
+        {
+            Assert.Equal(0, ExitCodeOfLauncher());
+            WaitFor(() => File.Exists(ViewerRecord) && new FileInfo(ViewerRecord).Length > 0);
+        }
+
+        private int ExitCodeOfLauncher()
         {
             var start = new ProcessStartInfo("mono", $"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Launcher.exe")}\"") { UseShellExecute = false };
             start.EnvironmentVariables["HOME"] = home;
             using (var launcher = Process.Start(start))
+            {
                 Assert.True(launcher.WaitForExit(60000), "the launcher did not exit");
-            WaitFor(() => File.Exists(ViewerRecord) && new FileInfo(ViewerRecord).Length > 0);
+                return launcher.ExitCode;
+            }
         }
 
         private static void WaitFor(Func<bool> condition)
