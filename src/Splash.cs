@@ -152,7 +152,8 @@ namespace Launcher
 
         private void Splash_FormClosed(object sender, FormClosedEventArgs e)
         {
-            Process.Start(appPath, "/silent");
+            if (File.Exists(appPath))
+                Process.Start(appPath, "/silent");
         }
     }
 
