@@ -113,7 +113,16 @@ namespace Launcher
                 return false;
             }
 
-            byte[] fileBytes = await httpClient.GetByteArrayAsync(uri);
+            byte[] fileBytes;
+            try
+            {
+                fileBytes = await httpClient.GetByteArrayAsync(uri);
+            }
+            catch (HttpRequestException ex)
+            {
+                Trace.TraceError("Error downloading file: " + ex);
+                return false;
+            }
             File.WriteAllBytes(outputPath, fileBytes);
 
             return true;
