@@ -25,8 +25,8 @@ namespace Launcher
             InitializeComponent();
             backgroundWorker1.WorkerReportsProgress = true;
             updateUrl = Properties.Resources.UpdateUrl;
-            var localAppData = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-            userPath = Path.Combine(localAppData, ".everginepc", "viewer");
+            var userProfile = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+            userPath = Path.Combine(userProfile, ".everginepc", "viewer");
         }
 
         private async void Splash_Shown(object sender, EventArgs e)
